@@ -44,12 +44,12 @@ namespace Launcher.common
 
             message += Environment.NewLine + "Operation finished : " + result;
 
-            File.WriteAllText(currentDir + "\\" + logName, message);
+            File.WriteAllText(Path.Combine(currentDir, logName), message);
         }
 
         public static void log(string message)
         {
-            File.WriteAllText(currentDir + "\\" + logName, message);
+            File.WriteAllText(Path.Combine(currentDir, logName), message);
         }
     }
 }
