@@ -15,7 +15,7 @@ namespace Launcher
         {
             try
             {
-                var process = new Process()
+                using var process = new Process()
                 {
                     StartInfo = new ProcessStartInfo()
                     {
@@ -32,9 +32,10 @@ namespace Launcher
 
                 if (output.ToLower().Contains("is not recognized")) return false;
 
-                // The third space-separated token of the version banner is the quoted version; for
-                // "1.8.0_202" the next line yields 1.8, and for "11.0.2" it yields 11.0.
-                var vstr = output.Split(' ')[2].Replace("\"", "");
+                // The third space-separated token of the version banner is the quoted version, with
+                // ".0" added for a version without a minor part; for "1.8.0_202" the next line yields
+                // 1.8, for "11.0.2" it yields 11.0, and for "21" it yields 21.0.
+                var vstr = output.Split(' ')[2].Replace("\"", "") + ".0";
                 var versionStr = vstr.Split('.')[0] + "." + vstr.Split('.')[1];
 
                 // Invariant culture keeps the dot as the decimal separator whatever the machine

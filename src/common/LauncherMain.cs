@@ -48,9 +48,9 @@ namespace Launcher.common
 
             foreach (var arg in args)
             {
-                // Any argument containing a slash is taken as a file name, and its first character
-                // is dropped, so "/app.jar" becomes "app.jar".
-                if (arg.Contains("/"))
+                // Any argument starting with a slash is taken as a file name, and that slash is
+                // dropped, so "/app.jar" becomes "app.jar".
+                if (arg.StartsWith('/'))
                 {
                     var filename = arg.Remove(0, 1);
                     filenames.Add(filename);
@@ -82,7 +82,7 @@ namespace Launcher.common
                 // records only that failure.
                 foreach (string filename in filenames)
                 {
-                    var proc = new Process();
+                    using var proc = new Process();
 
                     proc.EnableRaisingEvents = false;
                     // A file without ".jar" gets no FileName, and Start then throws.

@@ -55,14 +55,14 @@ namespace Launcher.Tests
         {
             File.WriteAllText(Path.Combine(programDir, "app.jar"), "");
 
-            new LauncherMain().Start(new[] { "--name", "a b\\", "say \"hi\"", "", "--password", "secret" });
+            new LauncherMain().Start(new[] { "--name", "a b\\", "say \"hi\"", "", "2026/12/14", "--password", "secret" });
 
             string jar = programDir + "app.jar";
-            Assert.Equal(new[] { "-jar", jar, "--name", "a b\\", "say \"hi\"", "", "--password", "secret" },
+            Assert.Equal(new[] { "-jar", jar, "--name", "a b\\", "say \"hi\"", "", "2026/12/14", "--password", "secret" },
                 received("app.jar"));
             string log = File.ReadAllText(logPath);
             Assert.Contains("Filenames: app.jar" + Environment.NewLine + "FullPath: " + jar + Environment.NewLine, log);
-            Assert.Contains("Arguments: --name a b\\ say \"hi\"  --password******** " + Environment.NewLine, log);
+            Assert.Contains("Arguments: --name a b\\ say \"hi\"  2026/12/14 --password******** " + Environment.NewLine, log);
             Assert.DoesNotContain("secret", log);
             Assert.EndsWith("Operation finished : true", log);
         }
@@ -103,6 +103,13 @@ namespace Launcher.Tests
 
             Assert.True(checker.isJavaInstalled(1.8));
             Assert.False(checker.isJavaInstalled(18));
+
+            // A first release reports its version without a minor part.
+            string javaExe = Path.Combine(recordDir, "java.exe");
+            File.WriteAllText(javaExe, "#!/bin/sh\necho 'openjdk version \"21\" 2023-09-19' >&2\n");
+            File.SetUnixFileMode(javaExe, UnixFileMode.UserRead | UnixFileMode.UserExecute);
+            Environment.SetEnvironmentVariable("PATH", recordDir + ":" + originalPath);
+            Assert.True(checker.isJavaInstalled(21));
         }
 
         [Fact]
