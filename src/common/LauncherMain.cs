@@ -94,7 +94,7 @@ namespace Launcher.common
                     }
                     // All launcher arguments are forwarded, including the slash-prefixed file
                     // names.
-                    proc.StartInfo.Arguments += getArgumetsString(args);
+                    proc.StartInfo.Arguments += getArgumentsString(args);
                     proc.Start();
                 }
             }
@@ -105,7 +105,7 @@ namespace Launcher.common
             return result;
         }
 
-        private static string getArgumetsString(string[] args)
+        private static string getArgumentsString(string[] args)
         {
             string arguments = "";
             foreach (var arg in args)
