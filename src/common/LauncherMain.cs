@@ -100,7 +100,7 @@ namespace Launcher.common
             }
             catch (Exception e)
             {
-                result = "false" + Environment.NewLine + "Exception: " + e.Message + e.StackTrace; ;
+                result = "false" + Environment.NewLine + "Exception: " + e.Message + e.StackTrace;
             }
             return result;
         }
